@@ -71,7 +71,7 @@ namespace ThreeDeeCam
             if (mediaLib != null)
             {
                 // get appropriate Stream and Filename
-                IsolatedStorageFileStream fs = ImageRepository.GetImageStreamFromFile(ImageRepository.MergedImageFileName);
+                using IsolatedStorageFileStream fs = ImageRepository.GetImageStreamFromFile(ImageRepository.MergedImageFileName);
                 if (fs != null)
                 {
                     // The name has minute resolution, so two saves in the same minute get the same

@@ -63,7 +63,7 @@ namespace ThreeDeeCam
 
         private void timer_Tick(object sender, EventArgs e)
         {
-            // Both counters are checked on every tick, so when one shot fires it rearms the other
+            // One counter counts down on each tick, so when one shot fires it rearms the other
             // countdown and the second photo follows counterStart seconds later.
             if (CounterLeft > 0)
             {
@@ -73,8 +73,7 @@ namespace ThreeDeeCam
                     TakeLeftPicture();
                 }
             }
-
-            if (CounterRight > 0)
+            else if (CounterRight > 0)
             {
                 CounterRight--;
                 if (CounterRight == 0)

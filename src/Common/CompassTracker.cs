@@ -5,7 +5,7 @@ namespace ThreeDeeCam.Common
 {
     /// <summary>
     /// Tracks how far the phone turns from the heading at start and raises AngleDegreesReached once
-    /// the turn equals the target. Without a compass, LastError holds the reason and StartTracking
+    /// the turn reaches the target. Without a compass, LastError holds the reason and StartTracking
     /// and StopTracking return false.
     /// </summary>
     public class CompassTracker
@@ -81,7 +81,7 @@ namespace ThreeDeeCam.Common
             if (isValidOrientation)
             {
                 // check if we have reached the angle the user has set as target, e.g. 10 degrees.
-                if (Math.Abs(DeltaHeading - trackDegrees) < double.Epsilon)
+                if (Math.Abs(DeltaHeading) >= trackDegrees)
                 {
                     // user has rotates enough, notify observer
                     if (AngleDegreesReached != null)
@@ -91,9 +91,9 @@ namespace ThreeDeeCam.Common
                     // stop the compass and accelerometer here
                     StopTracking();
                 }
-                // The delta is not wrapped at 0/360. A start of 355 and a reading of 5 give -350,
-                // not 10.
-                DeltaHeading = e.SensorReading.MagneticHeading - originalHeading;
+                // The delta is wrapped at 0/360 into -180..180: a start of 355 and a reading of 5
+                // give 10.
+                DeltaHeading = (e.SensorReading.MagneticHeading - originalHeading + 540) % 360 - 180;
             }
 
             // HeadingAccuracy is only updated while NeedCalibrationProgress is set. Otherwise it

@@ -63,12 +63,11 @@ namespace ThreeDeeCam.Data
         }
 
         /// <summary>
-        /// Returns null when the file is missing. The stream from GetImageStreamFromFile is not
-        /// closed here.
+        /// Returns null when the file is missing.
         /// </summary>
         public static WriteableBitmap GetImageFromFile(string fileName)
         {
-            IsolatedStorageFileStream imageStream = GetImageStreamFromFile(fileName);
+            using IsolatedStorageFileStream imageStream = GetImageStreamFromFile(fileName);
             if (imageStream != null)
             {
                 return Microsoft.Phone.PictureDecoder.DecodeJpeg(imageStream);
