@@ -158,6 +158,7 @@ namespace WindowsPhone.Stubs
         public static void Close()
         {
             popup = null;
+            dismissPopup = null;
             Application.Current.Close();
         }
 

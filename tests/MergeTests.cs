@@ -97,27 +97,21 @@ namespace ThreeDeeCam.Tests
         }
 
         [Theory]
-        [InlineData(255, 0, 0, 0, 255, 0, 124, 149, 0)]   // left red, right green: green from the right eye
-        [InlineData(0, 0, 255, 255, 0, 0, 149, 0, 124)]   // left blue, right red: red from the right eye
-        public void AnaglyphPixelsFollowTheColourPair(byte lr, byte lg, byte lb, byte rr, byte rg, byte rb, int red, int green, int blue)
+        [InlineData(false, 255, 0, 0, 0, 255, 0, 124, 149, 0)]   // left red, right green: green from the right eye
+        [InlineData(false, 0, 0, 255, 255, 0, 0, 149, 0, 124)]   // left blue, right red: red from the right eye
+        [InlineData(true, 255, 0, 0, 0, 255, 0, 124, 149, 60)]   // toned, left red: blue is half of the right pixel's
+        [InlineData(true, 0, 0, 255, 255, 0, 0, 149, 50, 124)]   // toned, left not red: green is half of the left pixel's
+        public void MergedPixelsFollowTheColourPair(bool toned, byte lr, byte lg, byte lb, byte rr, byte rg, byte rb, int red, int green, int blue)
         {
             var service = new ImageProcessingService(new SettingsRepository());
+            var left = Solid(4, 3, LeftRed, LeftGreen, LeftBlue);
+            var right = Solid(4, 3, RightRed, RightGreen, RightBlue);
+            var leftTone = Color.FromArgb(255, lr, lg, lb);
+            var rightTone = Color.FromArgb(255, rr, rg, rb);
 
-            var merged = service.MergeLeftRightImage(Solid(4, 3, LeftRed, LeftGreen, LeftBlue), Solid(4, 3, RightRed, RightGreen, RightBlue),
-                Color.FromArgb(255, lr, lg, lb), Color.FromArgb(255, rr, rg, rb), false);
-
-            AssertPixel(red, green, blue, merged.Pixels[5]);
-        }
-
-        [Theory]
-        [InlineData(255, 0, 0, 0, 255, 0, 124, 149, 60)]   // left red: blue is half of the right pixel's
-        [InlineData(0, 0, 255, 255, 0, 0, 149, 50, 124)]   // left not red: green is half of the left pixel's
-        public void TonedPixelsKeepHalfOfTheOriginalColour(byte lr, byte lg, byte lb, byte rr, byte rg, byte rb, int red, int green, int blue)
-        {
-            var service = new ImageProcessingService(new SettingsRepository());
-
-            var merged = service.MergeTonedImage(Solid(4, 3, LeftRed, LeftGreen, LeftBlue), Solid(4, 3, RightRed, RightGreen, RightBlue),
-                Color.FromArgb(255, lr, lg, lb), Color.FromArgb(255, rr, rg, rb), false);
+            var merged = toned
+                ? service.MergeTonedImage(left, right, leftTone, rightTone, false)
+                : service.MergeLeftRightImage(left, right, leftTone, rightTone, false);
 
             AssertPixel(red, green, blue, merged.Pixels[5]);
         }

@@ -21,7 +21,7 @@ namespace Caliburn.Micro
     /// Made by App.xaml as a resource: it makes the root frame, configures the container and binds
     /// each newly navigated page to its view model.
     /// </summary>
-    public class PhoneBootstrapper
+    public abstract class PhoneBootstrapper
     {
         public PhoneBootstrapper()
         {
@@ -36,23 +36,13 @@ namespace Caliburn.Micro
 
         public PhoneApplicationFrame RootFrame { get; private set; }
 
-        protected virtual void Configure()
-        {
-        }
+        protected abstract void Configure();
 
-        protected virtual object GetInstance(Type service, string key)
-        {
-            return Activator.CreateInstance(service);
-        }
+        protected abstract object GetInstance(Type service, string key);
 
-        protected virtual IEnumerable<object> GetAllInstances(Type service)
-        {
-            return new[] { Activator.CreateInstance(service) };
-        }
+        protected abstract IEnumerable<object> GetAllInstances(Type service);
 
-        protected virtual void BuildUp(object instance)
-        {
-        }
+        protected abstract void BuildUp(object instance);
 
         /// <summary>
         /// The view model of page type X is XViewModel; the query string's values go into its

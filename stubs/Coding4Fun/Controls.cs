@@ -18,9 +18,6 @@ namespace Coding4Fun.Phone.Controls
 
     public class PopUpEventArgs<T, TPopUpResult> : EventArgs
     {
-        public T Result { get; set; }
-
-        public TPopUpResult PopUpResult { get; set; }
     }
 
     public abstract class PopUp<T> : Control
@@ -29,7 +26,7 @@ namespace Coding4Fun.Phone.Controls
 
         public void Show()
         {
-            Handset.OpenPopup(this, () => Completed?.Invoke(this, new PopUpEventArgs<T, PopUpResult> { PopUpResult = PopUpResult.Ok }));
+            Handset.OpenPopup(this, () => Completed?.Invoke(this, new PopUpEventArgs<T, PopUpResult>()));
         }
     }
 

@@ -22,6 +22,7 @@ namespace Microsoft.Devices
             return Handset.HasPicture;
         }
 
+        /// <summary>The stand-in's camera holds nothing to free.</summary>
         public void Dispose()
         {
         }
@@ -43,7 +44,7 @@ namespace Microsoft.Devices
             }
 
             CaptureImageAvailable?.Invoke(this, new ContentReadyEventArgs { ImageStream = new MemoryStream(File.ReadAllBytes(picture)) });
-            CaptureCompleted?.Invoke(this, new CameraOperationCompletedEventArgs { Succeeded = true });
+            CaptureCompleted?.Invoke(this, new CameraOperationCompletedEventArgs());
         }
     }
 
@@ -54,7 +55,6 @@ namespace Microsoft.Devices
 
     public sealed class CameraOperationCompletedEventArgs : EventArgs
     {
-        public bool Succeeded { get; internal set; }
     }
 }
 

@@ -35,15 +35,6 @@ namespace System.Windows.Navigation
 
     public class NavigatingCancelEventArgs : EventArgs
     {
-        public NavigatingCancelEventArgs(Uri uri, NavigationMode navigationMode)
-        {
-            Uri = uri;
-            NavigationMode = navigationMode;
-        }
-
-        public Uri Uri { get; private set; }
-
-        public NavigationMode NavigationMode { get; private set; }
     }
 }
 
@@ -67,8 +58,7 @@ namespace Microsoft.Phone.Controls
     public class PhoneApplicationFrame : ContentControl
     {
         private readonly Stack<KeyValuePair<PhoneApplicationPage, Uri>> backStack = new Stack<KeyValuePair<PhoneApplicationPage, Uri>>();
-
-        public Uri CurrentSource { get; private set; }
+        private Uri currentSource;
 
         public event NavigatedEventHandler Navigated;
 
@@ -94,7 +84,7 @@ namespace Microsoft.Phone.Controls
             var old = Content as PhoneApplicationPage;
             if (old != null)
             {
-                backStack.Push(new KeyValuePair<PhoneApplicationPage, Uri>(old, CurrentSource));
+                backStack.Push(new KeyValuePair<PhoneApplicationPage, Uri>(old, currentSource));
             }
             Show(page, source, NavigationMode.New, old);
             return true;
@@ -118,10 +108,10 @@ namespace Microsoft.Phone.Controls
         private void Show(PhoneApplicationPage page, Uri source, NavigationMode mode, PhoneApplicationPage old)
         {
             Content = page;
-            CurrentSource = source;
+            currentSource = source;
             var args = new NavigationEventArgs(page, source, mode);
             Navigated?.Invoke(this, args);
-            old?.OnNavigatingFrom(new NavigatingCancelEventArgs(source, mode));
+            old?.OnNavigatingFrom(new NavigatingCancelEventArgs());
             page.OnNavigatedTo(args);
         }
     }
@@ -137,10 +127,6 @@ namespace Microsoft.Phone.Shell
 {
     public class ApplicationBar
     {
-        public bool IsVisible { get; set; }
-
-        public bool IsMenuEnabled { get; set; }
-
         public IList Buttons { get; } = new List<object>();
 
         public IList MenuItems { get; } = new List<object>();

@@ -28,8 +28,6 @@ namespace Microsoft.Phone.Tasks
     {
         public Stream ChosenPhoto { get; set; }
 
-        public string OriginalFileName { get; set; }
-
         /// <summary>The next picture of the pictures folder, or Cancel when it has none.</summary>
         internal static PhotoResult Next()
         {
@@ -38,7 +36,7 @@ namespace Microsoft.Phone.Tasks
             {
                 return new PhotoResult { TaskResult = TaskResult.Cancel };
             }
-            return new PhotoResult { TaskResult = TaskResult.OK, ChosenPhoto = new MemoryStream(File.ReadAllBytes(picture)), OriginalFileName = picture };
+            return new PhotoResult { TaskResult = TaskResult.OK, ChosenPhoto = new MemoryStream(File.ReadAllBytes(picture)) };
         }
     }
 
@@ -157,7 +155,7 @@ namespace System.IO.IsolatedStorage
             return values.ContainsKey(key);
         }
 
-        public void Save()
+        private void Save()
         {
             using (var store = IsolatedStorageFile.GetUserStoreForApplication())
             using (var file = store.OpenFile(FileName, FileMode.Create))

@@ -51,9 +51,9 @@ namespace System.Windows
             {
                 action();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var args = new ApplicationUnhandledExceptionEventArgs(ex);
+                var args = new ApplicationUnhandledExceptionEventArgs();
                 Current.UnhandledException?.Invoke(Current, args);
                 if (!args.Handled)
                 {
@@ -75,13 +75,6 @@ namespace System.Windows
 
     public class ApplicationUnhandledExceptionEventArgs : EventArgs
     {
-        public ApplicationUnhandledExceptionEventArgs(Exception exception)
-        {
-            ExceptionObject = exception;
-        }
-
-        public Exception ExceptionObject { get; private set; }
-
         public bool Handled { get; set; }
     }
 
@@ -117,12 +110,12 @@ namespace System.Windows
     public static class MessageBox
     {
         /// <summary>
-        /// Shows the dialog on the phone's screen and gives the phone's answer (OK unless the host
+        /// Shows the dialog on the phone's screen and gives the user's answer (OK unless the host
         /// set another).
         /// </summary>
         public static MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button)
         {
-            var answer = button == MessageBoxButton.OK ? MessageBoxResult.OK : Handset.MessageBoxAnswer;
+            var answer = Handset.MessageBoxAnswer;
             Handset.Notice(string.Format("dialog: {0}: {1} [{2}]", caption, messageBoxText, answer));
             return answer;
         }

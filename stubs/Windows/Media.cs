@@ -52,26 +52,19 @@ namespace System.Windows.Media
 
     public class SolidColorBrush : Brush
     {
-        public SolidColorBrush()
-        {
-        }
-
         public SolidColorBrush(Color color)
         {
             Color = color;
         }
 
-        public Color Color { get; set; }
+        public Color Color { get; private set; }
     }
 
-    /// <summary>Shows a camera's viewfinder.</summary>
+    /// <summary>Shows a camera's viewfinder, which needs a renderer: here it shows nothing.</summary>
     public class VideoBrush : Brush
     {
-        internal Camera Source { get; private set; }
-
         public void SetSource(Camera camera)
         {
-            Source = camera;
         }
     }
 
