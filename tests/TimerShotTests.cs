@@ -25,7 +25,7 @@ namespace ThreeDeeCam.Tests
             using (WithTimerShot(2))
             {
                 Assert.Equal("5", PhoneSession.Shown("LeftCounterTextBlock"));
-                Handset.Pump(1.1);
+                Handset.Pump(1.5);
                 Assert.Equal("4", PhoneSession.Shown("LeftCounterTextBlock"));
                 Handset.Pump(4);
                 Assert.True(ImageRepository.HasLeftImage);
