@@ -54,16 +54,16 @@ namespace ThreeDeeCam
         }
 
         /// <summary>
-        /// The camera is disposed on every navigation away, but it is only created in the
-        /// constructor. If this same page instance comes back, OnNavigatedTo gets the disposed
-        /// camera.
+        /// The camera is only created in the constructor, so it is disposed, and the countdown
+        /// stopped, only when Back ends this page. A page left forward can come back to both.
         /// </summary>
         protected override void OnNavigatingFrom(NavigatingCancelEventArgs e)
         {
-            if (photoCamera != null)
+            if (photoCamera != null && e.NavigationMode == NavigationMode.Back)
             {
                 // Cleanup the camera.
                 photoCamera.Dispose();
+                ((SnapShotTimerPageViewModel)DataContext).StopTimer();
             }
         }
     }

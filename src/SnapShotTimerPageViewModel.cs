@@ -20,6 +20,7 @@ namespace ThreeDeeCam
         private int counterStart;
 
         private bool imageLeftInprogress;
+        private bool captureInprogress;
         private bool imageLeftDone;
         private bool imageRightDone;
 
@@ -33,8 +34,8 @@ namespace ThreeDeeCam
              
         private void photoCamera_CaptureImageAvailable(object sender, ContentReadyEventArgs e)
         {
-            // The flag set just before CaptureImage decides which file this image goes to, so a
-            // second capture started before this event arrives would send it to the wrong side.
+            // The flag set just before CaptureImage decides which file this image goes to; a tap
+            // during a capture is ignored, so it cannot flip the flag before this event arrives.
             if (imageLeftInprogress)
             {
                 ImageRepository.SavePhotoCaptureFile(e.ImageStream, ImageRepository.LeftImageFileName);
@@ -59,6 +60,20 @@ namespace ThreeDeeCam
         {
             photoCamera = ((App)Application.Current).ActivePhotoCamera;
             photoCamera.CaptureImageAvailable += photoCamera_CaptureImageAvailable;
+            photoCamera.CaptureCompleted += photoCamera_CaptureCompleted;
+        }
+
+        private void photoCamera_CaptureCompleted(object sender, CameraOperationCompletedEventArgs e)
+        {
+            captureInprogress = false;
+        }
+
+        /// <summary>
+        /// Called when the page is left for good, so no later tick shoots with its disposed camera.
+        /// </summary>
+        public void StopTimer()
+        {
+            timer.Stop();
         }
 
         private void timer_Tick(object sender, EventArgs e)
@@ -102,6 +117,7 @@ namespace ThreeDeeCam
                 CounterLeft = counterStart;
             }
             imageLeftInprogress = false;
+            captureInprogress = true;
             photoCamera.CaptureImage();
         }
 
@@ -113,15 +129,20 @@ namespace ThreeDeeCam
                 CounterRight = counterStart;
             }
             imageLeftInprogress = true;
+            captureInprogress = true;
             photoCamera.CaptureImage();
         }
 
         /// <summary>
         /// A tap fires the left shot while its countdown runs, otherwise the right shot; once both
-        /// counters are zero, each tap takes another right picture.
+        /// counters are zero, each tap takes another right picture. A tap during a capture does nothing.
         /// </summary>
         public void TapViewFinder()
         {
+            if (captureInprogress)
+            {
+                return;
+            }
             if (CounterLeft > 0)
             {
                 TakeLeftPicture();

@@ -8,11 +8,11 @@ namespace ThreeDeeCam.Tests
     {
         private static int Track(double start, params double[] headings)
         {
-            Handset.ReportHeading(start, 5);
             var tracker = new CompassTracker();
             var reached = 0;
             tracker.AngleDegreesReached += (s, e) => reached++;
             Assert.True(tracker.StartTracking(10));
+            Handset.ReportHeading(start, 5);
             Handset.ReportTilt(1, 0, 0);
             foreach (var heading in headings)
             {
@@ -38,6 +38,27 @@ namespace ThreeDeeCam.Tests
         public void ASmallerTurnIsNotReported()
         {
             Assert.Equal(0, Track(100, 104.6, 109.7, 109.9));
+        }
+
+        [Fact]
+        public void ATrackingStartedAgainMeasuresFromItsOwnFirstReading()
+        {
+            var tracker = new CompassTracker();
+            var reached = 0;
+            tracker.AngleDegreesReached += (s, e) => reached++;
+            tracker.StartTracking(10);
+            Handset.ReportHeading(100, 5);
+            Handset.ReportHeading(112, 5);
+            Handset.ReportHeading(112.1, 5);
+            Assert.Equal(1, reached);
+
+            tracker.StartTracking(10);
+            Handset.ReportHeading(200, 5);
+            Handset.ReportHeading(201, 5);
+            Handset.ReportHeading(202, 5);
+            tracker.StopTracking();
+
+            Assert.Equal(1, reached);
         }
 
         [Fact]

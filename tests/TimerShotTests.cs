@@ -42,6 +42,21 @@ namespace ThreeDeeCam.Tests
         }
 
         [Fact]
+        public void BackDuringTheCountdownEndsIt()
+        {
+            using (WithTimerShot(2))
+            {
+                Handset.Pump(1.5);
+                Handset.Back();
+                Handset.Pump(11);
+
+                Assert.False(Handset.IsClosed);
+                Assert.Equal("MainPage", PhoneSession.Page);
+                Assert.False(ImageRepository.HasLeftImage);
+            }
+        }
+
+        [Fact]
         public void TappingTheViewfinderShootsAtOnce()
         {
             using (WithTimerShot(2))

@@ -78,6 +78,11 @@ namespace ThreeDeeCam.Common
         /// </summary>
         void compass_CurrentValueChanged(object sender, SensorReadingEventArgs<CompassReading> e)
         {
+            // The first reading after StartTracking is the base heading.
+            if (double.IsNaN(originalHeading))
+            {
+                originalHeading = e.SensorReading.MagneticHeading;
+            }
             if (isValidOrientation)
             {
                 // check if we have reached the angle the user has set as target, e.g. 10 degrees.
@@ -105,8 +110,8 @@ namespace ThreeDeeCam.Common
         }
     
         /// <summary>
-        /// The base heading comes from compass.CurrentValue before Start is called, so it may not
-        /// reflect a fresh reading. Any exception is stored in LastError and reported as false.
+        /// The base heading is the first reading after Start, and the delta of an earlier tracking
+        /// is cleared. Any exception is stored in LastError and reported as false.
         /// </summary>
         public bool StartTracking(int trackDegrees)
         {
@@ -120,14 +125,17 @@ namespace ThreeDeeCam.Common
                 // and also stop showing changes on the watch
                 isValidOrientation = true;
 
-                originalHeading = compass.CurrentValue.MagneticHeading;
+                originalHeading = double.NaN;
+                DeltaHeading = 0;
                 this.trackDegrees = trackDegrees;
                 compass.Start();
 
-                // A new Accelerometer is made and subscribed on every call. StopTracking only
-                // stops it and does not unsubscribe.
-                accelerometer = new Accelerometer();
-                accelerometer.CurrentValueChanged += new EventHandler<SensorReadingEventArgs<AccelerometerReading>>(accelerometer_CurrentValueChanged);
+                // The Accelerometer is made and subscribed on the first call; later calls restart it.
+                if (accelerometer == null)
+                {
+                    accelerometer = new Accelerometer();
+                    accelerometer.CurrentValueChanged += new EventHandler<SensorReadingEventArgs<AccelerometerReading>>(accelerometer_CurrentValueChanged);
+                }
                 accelerometer.Start();
 
                 return true;

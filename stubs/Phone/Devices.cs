@@ -87,12 +87,6 @@ namespace Microsoft.Devices.Sensors
     public abstract class SensorBase<TSensorReading> where TSensorReading : struct
     {
         internal static readonly List<SensorBase<TSensorReading>> Started = new List<SensorBase<TSensorReading>>();
-        private static TSensorReading latest;
-
-        public TSensorReading CurrentValue
-        {
-            get { return latest; }
-        }
 
         public TimeSpan TimeBetweenUpdates { get; set; }
 
@@ -113,7 +107,6 @@ namespace Microsoft.Devices.Sensors
 
         internal static void Report(TSensorReading reading)
         {
-            latest = reading;
             foreach (var sensor in Started.ToArray())
             {
                 sensor.CurrentValueChanged?.Invoke(sensor, new SensorReadingEventArgs<TSensorReading> { SensorReading = reading });

@@ -35,6 +35,12 @@ namespace System.Windows.Navigation
 
     public class NavigatingCancelEventArgs : EventArgs
     {
+        public NavigatingCancelEventArgs(NavigationMode navigationMode)
+        {
+            NavigationMode = navigationMode;
+        }
+
+        public NavigationMode NavigationMode { get; private set; }
     }
 }
 
@@ -111,7 +117,7 @@ namespace Microsoft.Phone.Controls
             currentSource = source;
             var args = new NavigationEventArgs(page, source, mode);
             Navigated?.Invoke(this, args);
-            old?.OnNavigatingFrom(new NavigatingCancelEventArgs());
+            old?.OnNavigatingFrom(new NavigatingCancelEventArgs(mode));
             page.OnNavigatedTo(args);
         }
     }
