@@ -118,7 +118,6 @@ namespace WindowsPhone.Stubs
                 {
                     element.OnTap();
                 }
-                (target as AppBarButton)?.OnClick();
                 (target as AppBarMenuItem)?.OnClick();
             });
             Pump(0);
@@ -197,9 +196,9 @@ namespace WindowsPhone.Stubs
                     text.AppendLine("  " + element.Name + ": " + shows);
                 }
             }
-            foreach (var named in Page.Names.Where(n => n.Value is AppBarButton || n.Value is AppBarMenuItem))
+            foreach (var named in Page.Names.Where(n => n.Value is AppBarMenuItem))
             {
-                text.AppendLine("  " + named.Key + ": " + ((named.Value as AppBarButton)?.Text ?? ((AppBarMenuItem)named.Value).Text) + " (application bar)");
+                text.AppendLine("  " + named.Key + ": " + ((AppBarMenuItem)named.Value).Text + " (application bar)");
             }
             foreach (var notice in notices)
             {

@@ -184,7 +184,7 @@ namespace Caliburn.Micro
             {
                 foreach (var item in page.ApplicationBar.Buttons.Cast<object>().Concat(page.ApplicationBar.MenuItems.Cast<object>()))
                 {
-                    var message = (item as AppBarButton)?.Message ?? (item as AppBarMenuItem)?.Message;
+                    var message = (item as AppBarMenuItem)?.Message;
                     if (message != null)
                     {
                         Hook(item, "Click", viewModel, message);
@@ -244,23 +244,6 @@ namespace Caliburn.Micro
         }
     }
 
-    /// <summary>An application bar button whose Message names the view model method it calls.</summary>
-    public class AppBarButton
-    {
-        public string Text { get; set; }
-
-        public Uri IconUri { get; set; }
-
-        public string Message { get; set; }
-
-        public event EventHandler Click;
-
-        internal void OnClick()
-        {
-            Click?.Invoke(this, EventArgs.Empty);
-        }
-    }
-
     /// <summary>An application bar menu item whose Message names the view model method it calls.</summary>
     public class AppBarMenuItem
     {
@@ -274,5 +257,11 @@ namespace Caliburn.Micro
         {
             Click?.Invoke(this, EventArgs.Empty);
         }
+    }
+
+    /// <summary>An application bar button: a menu item with an icon.</summary>
+    public class AppBarButton : AppBarMenuItem
+    {
+        public Uri IconUri { get; set; }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for Silverlight's System.Windows.Application, MessageBox and the enums the app uses on
-// Windows Phone 7.1. The phone (WindowsPhone.Stubs.Phone) plays the runtime around it.
+// Windows Phone 7.1. The phone (WindowsPhone.Stubs.Handset) plays the runtime around it.
 using System;
 using System.Collections.Generic;
 using System.IO.IsolatedStorage;
