@@ -15,7 +15,7 @@ namespace ThreeDeeCam.Tests
         private const byte LeftRed = 200, LeftGreen = 100, LeftBlue = 50;
         private const byte RightRed = 20, RightGreen = 220, RightBlue = 120;
 
-        private static void AssertPixel(int expectedRed, int expectedGreen, int expectedBlue, int pixel, int tolerance = 0)
+        internal static void AssertPixel(int expectedRed, int expectedGreen, int expectedBlue, int pixel, int tolerance = 0)
         {
             Assert.InRange((pixel >> 16) & 0xFF, expectedRed - tolerance, expectedRed + tolerance);
             Assert.InRange((pixel >> 8) & 0xFF, expectedGreen - tolerance, expectedGreen + tolerance);

@@ -53,9 +53,7 @@ namespace ThreeDeeCam.Tests
                 Handset.Tap("MergeImages");
 
                 var pixel = ImageRepository.GetImageFromFile(ImageRepository.MergedImageFileName).Pixels[12 * 32 + 16];
-                Assert.InRange((pixel >> 16) & 0xFF, 121, 127);
-                Assert.InRange((pixel >> 8) & 0xFF, 0, 3);
-                Assert.InRange(pixel & 0xFF, 146, 152);
+                MergeTests.AssertPixel(124, 0, 149, pixel, 3);
             }
         }
     }
