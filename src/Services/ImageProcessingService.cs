@@ -121,8 +121,8 @@ namespace ThreeDeeCam.Services
 
             // Pixels is one int per pixel, so the row stride is the pixel width; each source keeps
             // its own stride when the sizes differ.
-            var leftImageByteWidth = leftBitmap.PixelWidth;
-            var rightImageByteWidth = rightBitmap.PixelWidth;
+            var leftImageStride = leftBitmap.PixelWidth;
+            var rightImageStride = rightBitmap.PixelWidth;
 
             // ensure use the same size of images
             int maxResWidth = Math.Min(leftBitmap.PixelWidth, rightBitmap.PixelWidth);
@@ -146,8 +146,8 @@ namespace ThreeDeeCam.Services
             {
                 for (var x = 0; x < xEndLength; x++)
                 {
-                    int leftSourceIndex = leftImageByteWidth * (y + yOrigin) + x + xOrigin;
-                    int rightSourceIndex = rightImageByteWidth * (y + yOrigin) + x + xOrigin;
+                    int leftSourceIndex = leftImageStride * (y + yOrigin) + x + xOrigin;
+                    int rightSourceIndex = rightImageStride * (y + yOrigin) + x + xOrigin;
                     int targetIndex = xEndLength * y + x;
 
                     var leftSourcePixelBytes = leftBitmap.Pixels[leftSourceIndex];
@@ -173,8 +173,8 @@ namespace ThreeDeeCam.Services
             var leftFilter = ColorFilter.FromColor(leftTone);
             var rightFilter = ColorFilter.FromColor(rightTone);
 
-            var leftImageByteWidth = leftBitmap.PixelWidth;
-            var rightImageByteWidth = rightBitmap.PixelWidth;
+            var leftImageStride = leftBitmap.PixelWidth;
+            var rightImageStride = rightBitmap.PixelWidth;
 
             // ensure use the same size of images
             int maxResWidth = Math.Min(leftBitmap.PixelWidth, rightBitmap.PixelWidth);
@@ -196,8 +196,8 @@ namespace ThreeDeeCam.Services
             {
                 for (var x = 0; x < xEndLength; x++)
                 {
-                    int leftSourceIndex = leftImageByteWidth * (y + yOrigin) + x + xOrigin;
-                    int rightSourceIndex = rightImageByteWidth * (y + yOrigin) + x + xOrigin;
+                    int leftSourceIndex = leftImageStride * (y + yOrigin) + x + xOrigin;
+                    int rightSourceIndex = rightImageStride * (y + yOrigin) + x + xOrigin;
                     int targetIndex = xEndLength * y + x;
 
                     var leftSourcePixelBytes = leftBitmap.Pixels[leftSourceIndex];
